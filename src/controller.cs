@@ -81,12 +81,17 @@ public class controller : MonoBehaviour
     public GameObject Box;
     public GameObject Platform;
     public GameObject Sentinel;
+    public GameObject Fighter;
+    public GameObject Transport;
+    public GameObject Gunship;
+    public GameObject Cruiser;
+    public GameObject Flagship;
 
     /// <summary>
     /// Parallel to obj_objects: the index of a name here selects the prefab added at the same index
     /// in Start, so both lists must keep the same order.
     /// </summary>
-    private List<string> obj_names = new List<string> { "Box", "Platform", "Sentinel" };
+    private List<string> obj_names = new List<string> { "Box", "Platform", "Sentinel", "Fighter", "Transport", "Gunship", "Cruiser", "Flagship" };
     private List<GameObject> obj_objects = new List<GameObject>();
 
 
@@ -104,6 +109,11 @@ public class controller : MonoBehaviour
         obj_objects.Add(Box);
         obj_objects.Add(Platform);
         obj_objects.Add(Sentinel);
+        obj_objects.Add(Fighter);
+        obj_objects.Add(Transport);
+        obj_objects.Add(Gunship);
+        obj_objects.Add(Cruiser);
+        obj_objects.Add(Flagship);
     }
 
     private void FixedUpdate()
@@ -263,10 +273,10 @@ public class controller : MonoBehaviour
         }
 
 
-        // VelocityChange ignores mass, so these values act straight as velocity per step
-        // regardless of the craft's Rigidbody.
-        player.AddRelativeForce(new Vector3(x, y, z), ForceMode.VelocityChange);
-        player.AddRelativeTorque(new Vector3(pitch, yaw, roll), ForceMode.VelocityChange);
+        // Acceleration ignores mass and scales by the step, so these values act as velocity per
+        // second regardless of the craft's Rigidbody.
+        player.AddRelativeForce(new Vector3(x, y, z), ForceMode.Acceleration);
+        player.AddRelativeTorque(new Vector3(pitch, yaw, roll), ForceMode.Acceleration);
 
         // Saved for the next step's change term; must come after all the damping calculations
         // above.
