@@ -132,9 +132,9 @@ public class jobs
     }
 
     [Fact]
-    public void grab_pin_and_delete_change_nothing_with_nothing_in_sight_or_held()
+    public void pin_with_nothing_held_and_grab_or_delete_with_nothing_in_sight_change_nothing()
     {
-        sandbox s = run(new sandbox(), "tap list", "tap Box", "tap grab", "drag right 1280 200", "step 50", "tap grab", "tap pin", "tap delete");
+        sandbox s = run(new sandbox(), "tap list", "tap Box", "tap grab", "tap pin", "drag right 1280 200", "step 50", "tap grab", "tap delete");
         GameObject box = spawned("Box");
         Assert.NotNull(box);
         Assert.False(s.craft.clamp);
