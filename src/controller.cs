@@ -273,8 +273,8 @@ public class controller : MonoBehaviour
         }
 
 
-        // Acceleration ignores mass and scales by the step, so these values act as velocity per
-        // second regardless of the craft's Rigidbody.
+        // Acceleration ignores mass and is scaled by the step, so these values are the velocity
+        // gained per second regardless of the craft's Rigidbody.
         player.AddRelativeForce(new Vector3(x, y, z), ForceMode.Acceleration);
         player.AddRelativeTorque(new Vector3(pitch, yaw, roll), ForceMode.Acceleration);
 

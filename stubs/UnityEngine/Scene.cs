@@ -48,7 +48,7 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => active = value;
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
         public T GetComponentInChildren<T>() where T : class =>
