@@ -315,7 +315,8 @@ public class controller : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles the grab: releases if something is held, else grabs what is in sight.
+    /// Toggles the grab: releases if something is held, else grabs what is in sight if it has a
+    /// Rigidbody, since the pull, the damping and the pin all act on it.
     /// </summary>
     public void clamp_object()
     {
@@ -326,7 +327,7 @@ public class controller : MonoBehaviour
             clamp_vector = Vector3.zero;
             clamp_offset_vector = Vector3.zero;
         }
-        else if (sight)
+        else if (sight && sight.GetComponent<Rigidbody>())
         {
             // The offset stores where the object sits off the aim line, so grabbing does not snap
             // it to the centre.

@@ -152,8 +152,8 @@ public class hud_runner : MonoBehaviour
             y_p.transform.localScale = Vector2.Lerp(y_p.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
             z_p.transform.localScale = Vector2.Lerp(z_p.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
             x_m.transform.localScale = Vector2.Lerp(x_m.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
-            y_m.transform.localScale = Vector2.Lerp(x_m.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
-            z_m.transform.localScale = Vector2.Lerp(x_m.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
+            y_m.transform.localScale = Vector2.Lerp(y_m.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
+            z_m.transform.localScale = Vector2.Lerp(z_m.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
 
             precision_mode.transform.localScale = Vector2.Lerp(precision_mode.transform.localScale, new Vector2(1, 1), Time.deltaTime * 20);
 
@@ -170,8 +170,8 @@ public class hud_runner : MonoBehaviour
             y_p.transform.localScale = Vector2.Lerp(y_p.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
             z_p.transform.localScale = Vector2.Lerp(z_p.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
             x_m.transform.localScale = Vector2.Lerp(x_m.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
-            y_m.transform.localScale = Vector2.Lerp(x_m.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
-            z_m.transform.localScale = Vector2.Lerp(x_m.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
+            y_m.transform.localScale = Vector2.Lerp(y_m.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
+            z_m.transform.localScale = Vector2.Lerp(z_m.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);
 
 
             precision_mode.transform.localScale = Vector2.Lerp(precision_mode.transform.localScale, new Vector2(0, 0), Time.deltaTime * 20);

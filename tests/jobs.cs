@@ -90,6 +90,11 @@ public class jobs
         Vector3 left_at = box.transform.position;
         run(s, "tap grab", "drag left 200 350", "step 30");
         near(left_at, box.transform.position, 0.01f);
+        s = new sandbox();
+        new GameObject("Rock", typeof(BoxCollider)).transform.position = new Vector3(0, 0, 20);
+        run(s, "step 1", "tap grab", "drag left 200 350", "step 30");
+        Assert.False(s.craft.clamp);
+        Assert.True(s.craft.velz > 0.5f);
     }
 
     [Fact]
