@@ -331,10 +331,9 @@ public class hud_runner : MonoBehaviour
             {
                 if (fingeridreticule == t.fingerId)
                 {
-                    Vector2 touch_position = t.position;
                     // It follows only inside the middle half of the screen width, between 25% and
                     // 75%.
-                    if (touch_position.x > canvas_dimensions.x * 0.25f)
+                    if (t.position.x > canvas_dimensions.x * 0.25f)
                     {
                         if(t.position.x < canvas_dimensions.x * 0.75f)
                         {
