@@ -22,7 +22,6 @@ public class controller : MonoBehaviour
 
     public GameObject sight;
     public GameObject clamp;
-    private GameObject spawned_obj;
 
     
 
@@ -296,13 +295,11 @@ public class controller : MonoBehaviour
     /// </summary>
     public void spawn(string obj)
     {
+        // The new object is placed dead ahead, so no grab offset is kept.
         clamp_offset_vector = Vector3.zero;
        
 
-        // The new object is placed dead ahead, so no grab offset is kept.
-        spawned_obj = obj_objects[obj_names.IndexOf(obj)];
-
-        GameObject new_spawn = Instantiate(spawned_obj);
+        GameObject new_spawn = Instantiate(obj_objects[obj_names.IndexOf(obj)]);
         new_spawn.name = obj;
 
         // 10 units plus the object's largest collider extent keeps it clear of the craft; needs a
