@@ -8,7 +8,7 @@ public class hud_hexagon : MonoBehaviour
 
     public GameObject hud;
 
-    private float scale_factor;
+    private float speed;
     // Use this for initialization
     void Start()
     {
@@ -20,14 +20,14 @@ public class hud_hexagon : MonoBehaviour
     void Update()
     {
         // A new random speed each frame gives a jittery, uneven transition.
-        scale_factor = Random.Range(5f, 20f);
+        speed = Random.Range(5f, 20f);
         if (hud.GetComponent<hud_runner>().listshow)
         {
-            transform.localScale = Vector3.Lerp(transform.localScale, Vector2.zero, Time.deltaTime * scale_factor);
+            transform.localScale = Vector3.Lerp(transform.localScale, Vector2.zero, Time.deltaTime * speed);
         }
         else
         {
-            transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime * scale_factor);
+            transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime * speed);
         }
     }
 }

@@ -7,22 +7,22 @@ using UnityEngine;
 public class traipse : MonoBehaviour
 {
     public GameObject target;
-    private Vector3 center;
-    private float interval;
+    private Vector3 offset;
+    private float speed;
 
     // Start is called before the first frame update
     void Start()
     {
         // Stored as target minus self, so subtracting it from the target's position gives back the
         // starting offset.
-        center = target.transform.position - transform.position;
-        interval = Random.Range(5f, 10f);
+        offset = target.transform.position - transform.position;
+        speed = Random.Range(5f, 10f);
 
     }
 
     // Update is called once per frame
     void Update()
     {
-        transform.position = Vector3.Lerp(transform.position, target.transform.position - center, Time.deltaTime * interval);
+        transform.position = Vector3.Lerp(transform.position, target.transform.position - offset, Time.deltaTime * speed);
     }
 }
