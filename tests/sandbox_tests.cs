@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // One class, so the tests run one at a time: the engine stand-in keeps a single scene.
-public class jobs
+public class sandbox_tests
 {
     private static sandbox run(sandbox s, params string[] lines)
     {
